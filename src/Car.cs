@@ -167,7 +167,7 @@ public class Car : MonoBehaviour {
 
 		bool add = false;
 		// hasGivenPoint makes each vehicle score at most once per spawn.
-		if (this.hasGivenPoint || gv.core.gameIsOver) return;
+		if (this.hasGivenPoint || GameVars.CoreInstance.gameIsOver) return;
 		// Each direction has its own exit line; crossing it counts as clearing the junction.
 		if (direction == "left" && car.x <= -1.209) add = true;
 		if (direction == "right" && car.x >= 1.209) add = true;
@@ -175,10 +175,10 @@ public class Car : MonoBehaviour {
 		if (direction == "down" && car.y <= -0.735) add = true;
 
 		if (add){
-			gv.score += 1;
-			gv.core.FlashScore(true);
+			GameVars.score += 1;
+			GameVars.CoreInstance.FlashScore(true);
 			hasGivenPoint = true;
-			gv.core.FlashLine(direction);
+			GameVars.CoreInstance.FlashLine(direction);
 			fanfare.Play();
 			blastSound.volume = 1;
 			// Pitch ranges from 1.0 to 1.99 so repeated scores sound different.
@@ -262,7 +262,7 @@ public class Car : MonoBehaviour {
 				car.gameObject.GetComponent<PolygonCollider2D>().enabled = false;
 				particles.Stop();
 				crashed = true;
-				gv.core.GameEnd();
+				GameVars.CoreInstance.GameEnd();
 				Util.Vibrate(MoreMountains.NiceVibrations.HapticTypes.HeavyImpact);
 			}
 

@@ -66,11 +66,11 @@ public class CarManager : MonoBehaviour {
 		if (continueUsed){
 			speedIncrementer = speedIncrementer-0.5f;
 			if (speedIncrementer < 0) speedIncrementer = 0;
-			gv.core.hasUsedContinue = true;
+			GameVars.CoreInstance.hasUsedContinue = true;
 		} else {
-			gv.score = 0;
+			GameVars.score = 0;
 			speedIncrementer = 0;
-			gv.core.hasUsedContinue = false;
+			GameVars.CoreInstance.hasUsedContinue = false;
 		}
 
 		for (int i=0;i<cars.Count;++i){
@@ -85,16 +85,16 @@ public class CarManager : MonoBehaviour {
 
 		AllowCollisionTrigger();
 
-		gv.core.gameIsOver = false;
+		GameVars.CoreInstance.gameIsOver = false;
 
 		if (continueUsed){
 			SendDelayedCar();
-			gv.core.ToggleMusic(true);
-			gv.core.FlashScore(true);
+			GameVars.CoreInstance.ToggleMusic(true);
+			GameVars.CoreInstance.FlashScore(true);
 		} else {
 			SendCar();
-			gv.core.RestartMusic();
-			gv.core.FlashScore(false);
+			GameVars.CoreInstance.RestartMusic();
+			GameVars.CoreInstance.FlashScore(false);
 		}
 	}
 
@@ -107,8 +107,8 @@ public class CarManager : MonoBehaviour {
 	}
 
 	public void SendCar(){
-		Debug.Log("SHOULD SEND " + gv.core.gameIsOver);
-		if (gv.core.gameIsOver) return;
+		Debug.Log("SHOULD SEND " + GameVars.CoreInstance.gameIsOver);
+		if (GameVars.CoreInstance.gameIsOver) return;
 		// The pool index wraps at 24, matching the 25 vehicles built in Setup; reusing a slot
 		// resets its still-active vehicle.
 		var car = cars[carLoc];
@@ -117,7 +117,7 @@ public class CarManager : MonoBehaviour {
 		car.gameObject.SetActive(true);
 
 		// On first open the two forced vehicles get fixed sprites, 1 then 0.
-		if (pd.saveData.firstOpen){
+		if (PlayerData.saveData.firstOpen){
 			if (sendCollisionTypeA == 0){
 				car_car.SetRandomCar(1);
 			} else {
@@ -172,10 +172,10 @@ public class CarManager : MonoBehaviour {
 		speed = 1.2f+speedIncrementer;
 		if (dir == "left" || dir == "right"){
 			speed = 1f+speedIncrementer;
-			if (pd.saveData.firstOpen)speed -= 0.2f;
+			if (PlayerData.saveData.firstOpen)speed -= 0.2f;
 		} else if (dir == "up") {
 			speed = 1.5f+speedIncrementer;
-			if (pd.saveData.firstOpen)speed += 0.25f;
+			if (PlayerData.saveData.firstOpen)speed += 0.25f;
 		}
 
 		switch (dir){
@@ -237,7 +237,7 @@ public class CarManager : MonoBehaviour {
 		carAmt++;
 		// On first open, only the forced pair is sent automatically; later vehicles rely on
 		// another call.
-		if (pd.saveData.firstOpen && !sendCollision){
+		if (PlayerData.saveData.firstOpen && !sendCollision){
 			return; //ENDS THE METHOD
 		}
 		// The gap shrinks by a random share of the bonus squared, floored at 0.3 seconds; with
@@ -255,7 +255,7 @@ public class CarManager : MonoBehaviour {
 			if (AllowCollisionTime == 6) AllowCollisionTime = 4;
 		}
 		else {
-			Debug.Log("TOTAL SEND SPEED IS " + speedToCheck + "  gv: " + gv.score);
+			Debug.Log("TOTAL SEND SPEED IS " + speedToCheck + "  gv: " + GameVars.score);
 			this.Invoke("SendCar", speedToCheck);
 			sendCollision = false;
 		}
