@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 public static class Host
 {
-    static readonly string[] Screens = { "MaxOverlay", "GameOver", "ContinuePopup", "HelpPopup", "tutorial0", "tutorial1", "tutorial2" };
+    static readonly string[] Screens = { "MaxOverlay", "GameOver", "ContinuePopup", "HelpPopup", "tutorial0", "tutorial1", "tutorial2", "Logger" };
 
     public static void Main()
     {
@@ -175,10 +175,12 @@ public static class Host
         new GameObject("ScoreHolder");
 
         GameObject debugButtons = new GameObject("DebugButtons");
-        foreach (string type in new[] { "leaderboard", "reportScore", "imageTest" })
+        foreach (string type in new[] { "leaderboard", "reportScore", "imageTest", "openLogger" })
         {
             Util.MakeButton(debugButtons, type, type);
         }
+        core.logger = Child(debugButtons, "Logger").AddComponent<Logger>();
+        Child(core.logger.gameObject, "LogText").AddComponent<TextMeshProUGUI>();
 
         new GameObject("logo").AddComponent<SpriteRenderer>();
         foreach (string name in new[] { "lineLeft", "lineRight", "lineUp", "lineDown" })

@@ -21,6 +21,7 @@ public class Core : MonoBehaviour
     public ThirdPartyService TJRef;
 
     public CarManager carManager;
+    public Logger logger;
 
     public Canvas GameOver;
     public Sprite Board;
@@ -80,6 +81,8 @@ public class Core : MonoBehaviour
         // Unity ignores targetFrameRate while vSyncCount is non-zero, so vSync is switched off for
         // the 60 fps cap to take effect.
         QualitySettings.vSyncCount = 0;
+
+        logger.Setup();
         
         Util.trace("Application Started", true);
 
@@ -555,13 +558,16 @@ public class Core : MonoBehaviour
                 break;
 
             case "closeLogger":
+                logger.active = false;
                 break;
 
             case "clearLogger":
+                logger.Clear();
                 Util.trace("should have cleared...", false);
                 break;
 
             case "openLogger":
+                logger.active = true;
                 break;
 
             case "retry":

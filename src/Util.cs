@@ -41,6 +41,11 @@ public static class Util
     public static void trace(string message, bool toLogger)
     {
         Debug.Log(message);
+
+        if (toLogger)
+        {
+            GameVars.CoreInstance.logger.AddStr(message);
+        }
     }
 
     public static Txt MakeText(GameObject parent, string font, int size, Color color, TextAlignmentOptions alignment)

@@ -265,6 +265,23 @@ public class GameTests
     }
 
     [Fact]
+    public void TheLoggerPanelHoldsTheTracesAndOpensClearsAndCloses()
+    {
+        Start(Returning + "}");
+        TMPro.TMP_Text text = core.logger.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[0];
+        Assert.False(Open("Logger"));
+        Assert.Contains("Application Started", text.text);
+        Assert.Contains("Services Inited", text.text);
+
+        Host.Tap("openLogger");
+        Assert.True(Open("Logger"));
+        Host.Tap("clearLogger");
+        Assert.Equal(string.Empty, text.text);
+        Host.Tap("closeLogger");
+        Assert.False(Open("Logger"));
+    }
+
+    [Fact]
     public void AnUnreadableSaveGivesAFreshOne()
     {
         Start("{ not json");
