@@ -69,9 +69,9 @@ public static class Host
                 break;
             case "pause":
             case "resume":
-                foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
+                foreach (Transform active in Object.FindObjectsOfType<Transform>())
                 {
-                    behaviour.gameObject.SendMessage("OnApplicationPause", words[0] == "pause");
+                    active.gameObject.SendMessage("OnApplicationPause", words[0] == "pause");
                 }
                 break;
             default:
