@@ -62,6 +62,8 @@ public class AdManager : MonoBehaviour
 
     void InterstitialAdShowFailedEvent(IronSourceError error)
     {
+        // No close event follows a failed show, so the retry flow resumes here.
+        GameVars.CoreInstance.PostRetry();
     }
 
 
@@ -142,9 +144,16 @@ public class AdManager : MonoBehaviour
     {
         Debug.Log("-------------------------------------------------------------------IronSource::: REWARD VIDEO CLOSED");
         
-        // PostContinue reads gotReward. The outcome depends on the rewarded event arriving before
-        // this close.
-        GameVars.CoreInstance.PostContinue();
+        // PostContinue reads gotReward. The rewarded event may also arrive after this close, so
+        // without it yet PostContinue waits a moment for it.
+        if(gotReward)
+        {
+            GameVars.CoreInstance.PostContinue();
+        }
+        else
+        {
+            Tween.delayed(GameVars.CoreInstance.PostContinue, 1d);
+        }
     }
 
     void RewardedVideoAvailabilityChangedEvent(bool available)
@@ -173,6 +182,9 @@ public class AdManager : MonoBehaviour
     void RewardedVideoAdShowFailedEvent(IronSourceError error)
     {
         Debug.Log("-------------------------------------------------------------------IronSource::: REWARD VIDEO FAILED");
+
+        // No close event follows a failed show; gotReward is still false, so the game ends.
+        GameVars.CoreInstance.PostContinue();
     }
 
 }

@@ -363,8 +363,8 @@ public class Core : MonoBehaviour
     }
 
     /// <summary>
-    /// Called when the rewarded video closes. gotReward is true only if the reward event fired for
-    /// this showing, so closing early ends the game.
+    /// Called when the rewarded video closes or fails to show. gotReward is true only if the reward
+    /// event fired for this showing, so closing early ends the game.
     /// </summary>
     public void PostContinue()
     {
@@ -574,7 +574,8 @@ public class Core : MonoBehaviour
                 Util.Vibrate(HapticTypes.Selection);
 
 
-                // Retry always ends in PostRetry, either at once or when the interstitial closes.
+                // Retry always ends in PostRetry, either at once or when the interstitial closes or
+                // fails to show.
                 ISRef.ShowInterstitial();
                 break;
 

@@ -140,14 +140,22 @@ public class GameTests
         Assert.DoesNotContain(core.carManager.cars, c => c.active);
     }
 
-    [Fact]
-    public void TheContinueOfferAtFiveKeepsTheScoreOnlyOnce()
+    /// <summary>
+    /// A new run whose first round crashes at a score of 5, up to the continue offer.
+    /// </summary>
+    void ReachTheContinueOffer()
     {
         Start(Returning + "}");
         GameVars.score = 5;
         WaitUntil(() => core.gameIsOver, 6);
         Host.Wait(2.1);
         Assert.True(Open("ContinuePopup"));
+    }
+
+    [Fact]
+    public void TheContinueOfferAtFiveKeepsTheScoreOnlyOnce()
+    {
+        ReachTheContinueOffer();
         Assert.False(Open("MaxOverlay"));
 
         Host.Tap("tapToContinue");
@@ -161,6 +169,29 @@ public class GameTests
         Host.Wait(2.1);
         Assert.False(Open("ContinuePopup"));
         Assert.True(Open("GameOver"));
+    }
+
+    [Fact]
+    public void TheContinueWaitsForARewardAfterTheCloseAndEndsWhenTheVideoFailsToShow()
+    {
+        ReachTheContinueOffer();
+        // The SDK sends the reward after the close.
+        Action<IronSourcePlacement> rewarded = IronSourceEvents.onRewardedVideoAdRewardedEvent;
+        IronSourceEvents.onRewardedVideoAdRewardedEvent = null;
+        Host.Tap("tapToContinue");
+        rewarded(new IronSourcePlacement());
+        Host.Wait(1.1);
+        Assert.False(Open("GameOver"));
+        Assert.False(core.gameIsOver);
+
+        ReachTheContinueOffer();
+        // The video fails to show: no reward and no close, only the failed event.
+        IronSourceEvents.onRewardedVideoAdRewardedEvent = null;
+        IronSourceEvents.onRewardedVideoAdClosedEvent = null;
+        Host.Tap("tapToContinue");
+        IronSourceEvents.onRewardedVideoAdShowFailedEvent(new IronSourceError());
+        Assert.True(Open("GameOver"));
+        Assert.False(Open("ContinuePopup"));
     }
 
     [Fact]
@@ -178,6 +209,14 @@ public class GameTests
         Assert.Equal(string.Empty, core.score.text);
         Assert.Contains(core.carManager.cars, c => c.active);
         Assert.Equal(9, Saved().best);
+
+        WaitUntil(() => core.gameIsOver, 10);
+        Host.Wait(2.1);
+        Assert.True(Open("GameOver"));
+        // The interstitial that retry asks for fails to show: no close follows.
+        IronSourceEvents.onInterstitialAdShowFailedEvent(new IronSourceError());
+        Assert.False(Open("GameOver"));
+        Assert.False(core.gameIsOver);
     }
 
     [Fact]
