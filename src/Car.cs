@@ -229,22 +229,22 @@ public class Car : MonoBehaviour {
 	/// contact is a crash.
 	/// </summary>
 	void OnCollisionEnter2D(Collision2D col) {
-		var d = col.gameObject.GetComponent<Car>();
-			if (!d || !car) return;
-			if (d.direction == direction && !d.crashed){
+		var other = col.gameObject.GetComponent<Car>();
+			if (!other || !car) return;
+			if (other.direction == direction && !other.crashed){
 				body.angularVelocity = 0;
-				d.body.angularVelocity = 0;
+				other.body.angularVelocity = 0;
 				// A moving vehicle takes the speed of the one it hits, 10% faster if that one is
 				// also moving; for savedVelocity 2, a free hit gives 2.2.
 				if (!wasTapped){
-					if (d.wasTapped){
-						body.velocity = d.savedVelocity * 1f;
+					if (other.wasTapped){
+						body.velocity = other.savedVelocity * 1f;
 					} else {
-						body.velocity = d.savedVelocity * 1.1f;
+						body.velocity = other.savedVelocity * 1.1f;
 					}
 				} else {
 					body.velocity = new Vector2(0,0);
-					savedVelocity = d.savedVelocity * 1.1f;
+					savedVelocity = other.savedVelocity * 1.1f;
 				}
 			} else if (!crashed) {
 				explode.time = 0;
@@ -252,9 +252,9 @@ public class Car : MonoBehaviour {
 				body.constraints = RigidbodyConstraints2D.None;
 				// This AudioSource is the one on the vehicle itself, separate from the child used
 				// for scoring.
-				AudioSource blastSound = GetComponent<AudioSource>();
-				blastSound.volume = 0.8f;
-				blastSound.Play();
+				AudioSource crashSound = GetComponent<AudioSource>();
+				crashSound.volume = 0.8f;
+				crashSound.Play();
 				FlashCar();
 				car.gameObject.GetComponent<Rigidbody2D>().drag = 0.75f;
 				car.gameObject.GetComponent<Rigidbody2D>().angularDrag = 1f;

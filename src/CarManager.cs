@@ -284,11 +284,11 @@ public class CarManager : MonoBehaviour {
 
 		for (int i=0;i<_amt;++i){
 			GameObject go = (GameObject)Instantiate(Resources.Load("CarSender"));
-			var card_obj = go.GetComponent<BaseObj>();
-			var card = card_obj.gameObject.GetComponent<Car>();
-			card.Setup();
+			var car = go.GetComponent<BaseObj>();
+			var car_car = car.gameObject.GetComponent<Car>();
+			car_car.Setup();
 			go.SetActive(false);
-			cars.Add(card_obj);
+			cars.Add(car);
 		}
 	}
 
