@@ -158,7 +158,6 @@ public class AdManager : MonoBehaviour
 
     void RewardedVideoAvailabilityChangedEvent(bool available)
     {
-        bool rewardedVideoAvailability = available;
     }
 
     void RewardedVideoAdStartedEvent()

@@ -58,19 +58,17 @@ public class Core : MonoBehaviour
     /// </summary>
     public Core()
     {
-        List<string> tempList = new List<string>();
-        tempList.Add("CAR CRASH ON WILLOW DR");
-        tempList.Add("MORE CRASHES EVERY DAY");
-        tempList.Add("MAYOR SAYS STOP SIGNS TOO EXPENSIVE");
-        tempList.Add("REPAIR SHOP MAKING MILLIONS");
-        tempList.Add("KIDS TO MOM: PUT DOWN THE PHONE!");
-        tempList.Add("MAN ATE CEREAL WHILE DRIVING");
-        tempList.Add("DOG FOUND IN DRIVERS SEAT");
-        tempList.Add("SMART CARS NOT WORKING AS PLANNED");
-        tempList.Add("VOTED WORST INTERSECTION IN TOWN");
-        tempList.Add("BAN ON CARS PROPOSED");
-
-        headlines = tempList;
+        headlines = new List<string>();
+        headlines.Add("CAR CRASH ON WILLOW DR");
+        headlines.Add("MORE CRASHES EVERY DAY");
+        headlines.Add("MAYOR SAYS STOP SIGNS TOO EXPENSIVE");
+        headlines.Add("REPAIR SHOP MAKING MILLIONS");
+        headlines.Add("KIDS TO MOM: PUT DOWN THE PHONE!");
+        headlines.Add("MAN ATE CEREAL WHILE DRIVING");
+        headlines.Add("DOG FOUND IN DRIVERS SEAT");
+        headlines.Add("SMART CARS NOT WORKING AS PLANNED");
+        headlines.Add("VOTED WORST INTERSECTION IN TOWN");
+        headlines.Add("BAN ON CARS PROPOSED");
     }
 
     // Start is called before the first frame update
@@ -88,8 +86,6 @@ public class Core : MonoBehaviour
 
         InitServices();
 
-        var go = GameObject.Find("DebugButtons");
-        var gameBoard = GameObject.Find("GameBoard");
         var scoreHolder = GameObject.Find("ScoreHolder");
 
         hasUsedContinue = false;
@@ -297,8 +293,6 @@ public class Core : MonoBehaviour
     {
         Util.trace("shazam", false);
         Handheld.Vibrate();
-
-        NetworkReachability source = Application.internetReachability;
     }
 
     public void FadeOutLogo()

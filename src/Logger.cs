@@ -56,12 +56,12 @@ public class Logger : BaseObj
         BaseObj holder = Util.MakeEmpty(this.gameObject, "TestHolder");
         MakeATon(holder);
 
-        Scroller s1 = Util.MakeScroller(this.gameObject, holder, 3, 3, "vertical");
+        Util.MakeScroller(this.gameObject, holder, 3, 3, "vertical");
 
         BaseObj holder2 = Util.MakeEmpty(this.gameObject, "TestHolder2");
         MakeATon2(holder2);
 
-        Scroller s2 = Util.MakeScroller(this.gameObject, holder2, 3, 3, "horizontal");
+        Util.MakeScroller(this.gameObject, holder2, 3, 3, "horizontal");
 
         clearBtn.txt.SetStroke("000000", 0.5d, 0.5d);
         clearBtn2.txt.SetStroke("FFFFFF", 1d, 1d);
